@@ -1,0 +1,442 @@
+using System;
+using System.Net.Sockets;
+using System.Net;
+using System.Windows.Forms;
+using System.Collections.Generic;
+
+namespace SwitchRME.Link
+{
+    /// <summary>
+    /// Класс организующий связь по ethernet 
+    /// </summary>
+	public class EthernetLink : Link
+	{
+		protected object _lockSynch = new object();
+        protected const int BUFFER_SIZE = 1024;
+        private LinkRole _linkRole = LinkRole.Server;
+        protected volatile bool _breakFlag = false;
+        protected bool _isInited = false;
+        protected EthernetConfig _ethernetConfig;
+        protected byte[] _buffer = new byte[BUFFER_SIZE];
+        private List<byte> _receiveBuffer = new List<byte>();
+        protected ReceiveVariant _receiveCfg = ReceiveVariant.Event;
+        protected Socket _sTcpSocket;
+        protected Socket _cTcpSocket;
+        private SocketAsyncEventArgs _socketConnectEventArg;
+        private SocketAsyncEventArgs _socketReceiveEventArg;
+        private StreemAnalyser _streemAnalyser;
+
+        #region Link events
+        public override event EventHandler<DataTxRxArgs> DataTxRxEventHandler;
+        public override event EventHandler<DataReceivedArgs> DataReceivedEventHandler;
+        public override event EventHandler<EventArgs> ConnectedEventHandler;
+        public override event EventHandler<EventArgs> DisconnectedEventHandler;
+        #endregion 
+        public EthernetLink(EthernetConfig ethernetConfig)
+        {
+            _ethernetConfig = ethernetConfig;
+            _streemAnalyser = new StreemAnalyser();
+        }
+
+        public override void Init()
+        {
+            if (_isInited) return;
+            IPAddress ipAddr = IPAddress.Any;
+            IPAddress.TryParse(_ethernetConfig.tcpipConfig.host, out ipAddr);
+            IPEndPoint ipEndPoint = new IPEndPoint(ipAddr, (int)_ethernetConfig.tcpipConfig.port);
+            var addr = ((Socket.OSSupportsIPv6) && (ipEndPoint.AddressFamily == AddressFamily.InterNetworkV6)) ? AddressFamily.InterNetworkV6 : AddressFamily.InterNetwork;
+            Socket sTcpSocket = new Socket(addr, SocketType.Stream, ProtocolType.Tcp);
+            if (_ethernetConfig.socketRole == "Server")
+            {
+				_linkRole = LinkRole.Server;
+                _sTcpSocket = sTcpSocket;
+                _sTcpSocket.Bind(ipEndPoint);
+                _sTcpSocket.Listen(4);
+            }
+            else if (_ethernetConfig.socketRole == "Client")
+            {
+				_linkRole = LinkRole.Client;
+                _sTcpSocket = sTcpSocket;
+            }
+            _socketConnectEventArg = new SocketAsyncEventArgs();
+            _socketConnectEventArg.UserToken = sTcpSocket;
+            _socketConnectEventArg.RemoteEndPoint = ipEndPoint;
+            _socketConnectEventArg.Completed += SocketEventArg_Completed;
+
+            _isInited = true;
+        }
+
+        public override void DeInit()
+        {
+			if (!_isInited)
+			{
+				return;
+			}
+            _socketConnectEventArg.Completed -= SocketEventArg_Completed;
+            _socketConnectEventArg.Dispose();
+            Disconnect();
+			if (_sTcpSocket != null)
+			{
+				_sTcpSocket.Close();
+			}
+            _isInited = false;
+        }
+
+		public override void Connect()
+		{
+			if (!_isInited)
+			{
+				return;
+			}
+            BeginConnectAsync();
+        }
+
+		public override void Disconnect()
+		{
+			if (!_isInited)
+			{
+				return;
+			}
+            _breakFlag = true;
+            lock (_lockSynch)
+            {
+                if (_isConnected)
+                {
+					_socketReceiveEventArg.Completed -= SocketEventArg_Completed;
+					_socketReceiveEventArg.Dispose();
+					_cTcpSocket.Shutdown(SocketShutdown.Both);
+					_cTcpSocket.Disconnect(_ethernetConfig.socketRole.Equals("Client"));
+					_isConnected = false;
+					this.RaiseEvent(DisconnectedEventHandler, new EventArgs());
+                }
+            }
+        }
+
+        private void SocketEventArg_Completed(object sender, SocketAsyncEventArgs e)
+        {
+            lock (_lockSynch)
+            {
+                switch (e.LastOperation)
+                {
+                    case SocketAsyncOperation.Accept:
+                        AcceptCallback(sender, e);
+                        break;
+                    case SocketAsyncOperation.Connect:
+                        ConnectCallback(sender, e);
+                        break;
+                    case SocketAsyncOperation.Receive:
+                        if ((sender as Socket).Connected) ReceiveCallback(sender, e);
+                        break;
+                }
+            }
+        }
+
+        private void AcceptCallback(object sender, SocketAsyncEventArgs e)
+        {
+            Connect(sender, e);
+        }
+
+        private void ConnectCallback(object sender, SocketAsyncEventArgs e)
+        {
+            Connect(sender, e);
+        }
+
+        private void Connect(object sender, SocketAsyncEventArgs e)
+        {
+            if (e.SocketError == SocketError.Success)
+            {
+                _breakFlag = true;
+                bool personal = true;
+                Socket socket = e.AcceptSocket;
+                e.AcceptSocket = null;
+				if (_ethernetConfig.atswpEnable)
+				{
+					personal = ATSWPIdettify(socket);
+				}
+				if (personal)
+                {
+					if (_linkRole == LinkRole.Server)
+					{
+						if (_isConnected)
+						{
+							Disconnect();
+						}
+						_cTcpSocket = socket;
+					}
+					_isConnected = true;
+                }
+                else
+                {
+                    socket.Disconnect(_linkRole == LinkRole.Client);
+                }
+				if (personal)
+				{
+					this.RaiseEvent(ConnectedEventHandler, new EventArgs());
+
+					_socketReceiveEventArg = new SocketAsyncEventArgs();
+					_socketReceiveEventArg.UserToken = _cTcpSocket;
+					_socketReceiveEventArg.SetBuffer(_buffer, 0, _buffer.Length);
+					_socketReceiveEventArg.Completed += SocketEventArg_Completed;
+					try
+					{
+						bool bytesReceive = _cTcpSocket.ReceiveAsync(_socketReceiveEventArg);
+						if (!bytesReceive)
+						{
+							ReceiveCallback(_cTcpSocket, _socketReceiveEventArg);
+						}
+					}
+					catch (Exception err)
+					{
+						Console.Write("Message: " + err.Message + "\r\nTarget: " + err.TargetSite + "\r\nTrace: " + err.StackTrace);
+					}
+				}
+            }
+			if (_linkRole == LinkRole.Server)
+			{
+				BeginConnectAsync();
+			}
+        }
+
+        private void ReceiveCallback(object sender, SocketAsyncEventArgs e)
+        {
+            if (e.SocketError == SocketError.Success)
+            {
+                if (e.BytesTransferred > 0)
+                {
+                    this.RaiseEvent(DataTxRxEventHandler, new DataTxRxArgs(DataTxRxArgs.TxRx.Rx, e.Buffer, 0, e.BytesTransferred));
+					if (_ethernetConfig.atswpEnable)
+					{
+						DriveThroughStreemAnalyser(e.Buffer, 0, e.BytesTransferred);
+					}
+					else
+					{
+						RaiseReceive(e.Buffer, 0, e.BytesTransferred);
+					}
+                    try
+                    {
+                        bool connectState = _cTcpSocket.ReceiveAsync(_socketReceiveEventArg);
+                        if (!connectState)
+                        {
+                            ReceiveCallback(_cTcpSocket, _socketReceiveEventArg);
+                        }
+                    }
+                    catch (Exception err)
+                    {
+						Console.Write("Message: " + err.Message + "\r\nTarget: " + err.TargetSite + "\r\nTrace: " + err.StackTrace);
+                    }
+                }
+                else
+                {
+                    Disconnect();
+                }
+            }
+        }
+
+        private void RaiseReceive(byte[] bytes, int startIndex, int length)
+        {
+            switch (_receiveCfg)
+            {
+				case ReceiveVariant.Event:
+					this.RaiseEvent(DataReceivedEventHandler, new DataReceivedArgs(bytes, 0, length));
+					break;
+				case ReceiveVariant.Buffering:
+                    for (int i = startIndex; i < (startIndex + length); i++)
+                    {
+                        _receiveBuffer.Add(bytes[i]);
+                    }
+					break;
+                default:
+                    break;
+            }
+        }
+
+        private int SendProxy(byte[] buffer)
+        {
+            int sended = 0;
+            try
+            {
+				this.RaiseEvent(DataTxRxEventHandler, new DataTxRxArgs(DataTxRxArgs.TxRx.Tx, buffer, 0, buffer.Length));
+                sended = _cTcpSocket.Send(buffer);
+            }
+            catch (Exception e)
+            {
+				Console.Write("Message: " + e.Message + "\r\nTarget: " + e.TargetSite + "\r\nTrace: " + e.StackTrace);
+            }
+            return sended;
+        }
+
+		private void DriveThroughStreemAnalyser(byte[] bytes, int startIndex, int length)
+        {
+            byte cmd;
+            byte[][] streemATSWP = _streemAnalyser.AnalyseATSWP(bytes, startIndex, length);
+			foreach (byte[] atswp in streemATSWP)
+			{
+				byte[] data = ATSWP.UnpackFromATSWP(atswp, out cmd);
+				if(cmd == 0x00)
+				{
+					this.RaiseEvent(DataReceivedEventHandler, new DataReceivedArgs(data));
+				}
+				else if (cmd == 0xC6)
+				{
+					string idReq = System.Text.Encoding.ASCII.GetString(data);
+					if (idReq == "NO_ID\n")
+					{
+						idReq = "";
+					}
+					string idRpl = (_ethernetConfig.selfId.Length == 0) || (idReq.Length == 0) ? "NO_ID" : _ethernetConfig.selfId;
+					if (idReq == _ethernetConfig.modemId + '\n')
+					{
+						SendProxy(ATSWP.PackToATSWP_C6A(idRpl));
+					}
+				}
+			}
+        }
+
+		private bool ATSWPIdettify(Socket socket)
+        {
+			bool r = _ethernetConfig.modemId.Length == 0;
+            _breakFlag = false;
+            for (int timeout = 30000; !_breakFlag && !r && timeout > 0; timeout -= 100)
+            {
+                if (socket.Available >= 20)
+                {
+                    try
+                    {
+                        byte[] remoteBuffer = new byte[20];
+                        socket.Receive(remoteBuffer, 0, remoteBuffer.Length, SocketFlags.None);
+						string remoteIdStr = System.Text.Encoding.ASCII.GetString(remoteBuffer);
+						if (remoteIdStr.Remove(_ethernetConfig.modemId.Length) == _ethernetConfig.modemId)
+                        {
+                            remoteBuffer = System.Text.Encoding.ASCII.GetBytes(_ethernetConfig.selfId.PadRight(20, '\x00'));
+                            socket.Send(remoteBuffer);
+							r = true;
+                        }
+                    }
+                    catch (Exception e)
+                    {
+						Console.Write("Message: " + e.Message + "\r\nTarget: " + e.TargetSite + "\r\nTrace: " + e.StackTrace);
+                    }
+                    break;
+                }
+				else System.Threading.Thread.Sleep(100);
+            }
+            return r;
+        }
+
+        protected void BeginConnectAsync()
+        {
+            lock (_lockSynch)
+            {
+                try
+                {
+                    if (_linkRole == LinkRole.Server)
+					{
+						bool connectState = _sTcpSocket.AcceptAsync(_socketConnectEventArg);
+						if (!connectState)
+						{
+							AcceptCallback(_sTcpSocket, _socketConnectEventArg);
+						}
+                    }
+                    else if (_linkRole == LinkRole.Client) 
+                    {
+                        bool connectState = _cTcpSocket.ConnectAsync(_socketConnectEventArg);
+                        if (!connectState)
+                        {
+                            ConnectCallback(_sTcpSocket, _socketConnectEventArg);
+                        }
+                    }
+                }
+                catch (Exception e)
+                {
+					Console.Write("Message: " + e.Message + "\r\nTarget: " + e.TargetSite + "\r\nTrace: " + e.StackTrace);
+                }
+            }
+        }
+
+		#region Link properties and methods
+		public bool IsInited
+		{
+			get
+			{
+				return _isInited;
+			}
+		}
+
+		public override LinkRole Role
+		{
+			get
+			{
+				if (!_isInited)
+				{
+					throw new Exception("Link is not initialized");
+				}
+				return _linkRole;
+			}
+		}
+
+        public EthernetConfig EthCfg
+        {
+            get
+            {
+                return _ethernetConfig;
+            }
+			set
+			{
+				if (_isInited)
+				{
+					throw new Exception("Required to deinitialize a link");
+				}
+				_ethernetConfig = value;
+			}
+        }
+
+		public override ReceiveVariant ReceiveCfg
+		{
+			get
+			{
+                return _receiveCfg;
+			}
+            set
+            {
+                _receiveCfg = value;
+                if (value == ReceiveVariant.Event)
+                {
+                    byte[] bytes = _receiveBuffer.ToArray();
+                    _receiveBuffer.Clear();
+                    RaiseReceive(bytes, 0, bytes.Length);
+                }
+                else if (value == ReceiveVariant.Discard)
+                {
+                    _receiveBuffer.Clear();
+                }
+            }
+		}
+
+		public override void Send(byte[] data)
+		{
+			if (_isConnected)
+			{
+				if (_ethernetConfig.atswpEnable)
+				{
+					data = ATSWP.PackToATSWP_00(data);
+				}
+				SendProxy(data);
+			}
+		}
+		#endregion
+
+        #region Protected methods
+        protected override void Dispose(bool disposing)
+        {
+            if (!_disposed)
+            {
+                if (disposing)
+                {
+                    DeInit();
+                }
+                _disposed = true;
+            }
+        }
+        #endregion
+    }
+}
