@@ -169,7 +169,7 @@ namespace SwitchRME
             this.basicLinkTypeComboBox.Name = "basicLinkTypeComboBox";
             this.basicLinkTypeComboBox.Size = new System.Drawing.Size(121, 24);
             this.basicLinkTypeComboBox.TabIndex = 3;
-            this.basicLinkTypeComboBox.TextChanged += new System.EventHandler(this.basicLinkTypeComboBox_TextChanged);
+            this.basicLinkTypeComboBox.SelectedIndexChanged += new System.EventHandler(this.basicLinkTypeComboBox_TextChanged);
             // 
             // reserveTabPage
             // 
@@ -207,7 +207,7 @@ namespace SwitchRME
             this.reserveLinkTypeComboBox.Name = "reserveLinkTypeComboBox";
             this.reserveLinkTypeComboBox.Size = new System.Drawing.Size(121, 24);
             this.reserveLinkTypeComboBox.TabIndex = 3;
-            this.reserveLinkTypeComboBox.TextChanged += new System.EventHandler(this.reserveLinkTypeComboBox_TextChanged);
+            this.reserveLinkTypeComboBox.SelectedIndexChanged += new System.EventHandler(this.reserveLinkTypeComboBox_TextChanged);
             // 
             // CreateDLForm
             // 

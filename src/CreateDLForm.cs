@@ -48,8 +48,8 @@ namespace SwitchRME
         doubliLink = value;
         if (doubliLink == null)
         {
-          // Defaults for a new link. Setting the combo box text fires TextChanged, which places
-          // the matching settings control in row 1 of the panel.
+          // Defaults for a new link. Setting the combo box text fires SelectedIndexChanged, which
+          // places the matching settings control in row 1 of the panel.
           softPortTextBox.Text = "35001";
           basicLinkTypeComboBox.Text = "SerialLink";
           reserveLinkTypeComboBox.Text = "EthernetLink";
@@ -62,8 +62,8 @@ namespace SwitchRME
         softPortTextBox.Text = eth.tcpipConfig.port.ToString();
 
         // The type name must match a combo box item exactly ("SerialLink" or "EthernetLink"). The
-        // TextChanged handler must place the control in row 1 before the next line reads it, or
-        // the cast gets null.
+        // SelectedIndexChanged handler must place the control in row 1 before the next line reads
+        // it, or the cast gets null.
         basicLinkTypeComboBox.Text = value.ModemBLink.GetType().Name;
         IIntCfgControl iiccIntCfgControl = (IIntCfgControl)basicTableLayoutPanel.GetControlFromPosition(0, 1);
         iiccIntCfgControl.CfgLink = value.ModemBLink;

@@ -56,7 +56,7 @@ namespace SwitchRME.Link
             else if (_ethernetConfig.socketRole == "Client")
             {
 				_linkRole = LinkRole.Client;
-                _sTcpSocket = sTcpSocket;
+                _cTcpSocket = _sTcpSocket = sTcpSocket;
             }
             _socketConnectEventArg = new SocketAsyncEventArgs();
             _socketConnectEventArg.UserToken = sTcpSocket;
@@ -147,7 +147,8 @@ namespace SwitchRME.Link
             {
                 _breakFlag = true;
                 bool personal = true;
-                Socket socket = e.AcceptSocket;
+                // A connect leaves AcceptSocket null; the client's own socket is the connected one.
+                Socket socket = e.AcceptSocket ?? _cTcpSocket;
                 e.AcceptSocket = null;
 				if (_ethernetConfig.atswpEnable)
 				{
@@ -194,6 +195,11 @@ namespace SwitchRME.Link
 			if (_linkRole == LinkRole.Server)
 			{
 				BeginConnectAsync();
+			}
+			else if (!_isConnected)
+			{
+				// A failed client attempt is reported too, so handlers must check IsConnected.
+				this.RaiseEvent(ConnectedEventHandler, new EventArgs());
 			}
         }
 
