@@ -172,12 +172,13 @@ namespace SwitchRME.Link
                 }
 				if (personal)
 				{
-					this.RaiseEvent(ConnectedEventHandler, new EventArgs());
-
+					// Created before handlers run, since one may Disconnect at once.
 					_socketReceiveEventArg = new SocketAsyncEventArgs();
 					_socketReceiveEventArg.UserToken = _cTcpSocket;
 					_socketReceiveEventArg.SetBuffer(_buffer, 0, _buffer.Length);
 					_socketReceiveEventArg.Completed += SocketEventArg_Completed;
+					this.RaiseEvent(ConnectedEventHandler, new EventArgs());
+
 					try
 					{
 						bool bytesReceive = _cTcpSocket.ReceiveAsync(_socketReceiveEventArg);

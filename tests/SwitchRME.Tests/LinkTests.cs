@@ -1,0 +1,160 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using SwitchRME.Link;
+using Xunit;
+
+namespace SwitchRME.Tests
+{
+    public class LinkTests : WorkDirTest
+    {
+        [Fact]
+        public void Double_FallsOverFromADeadBasicClientToTheReserveClient_AndRelaysBothWays()
+        {
+            int softPort = Net.FreePort();
+            TcpListener reservePeer = new TcpListener(IPAddress.Loopback, 0);
+            reservePeer.Start();
+            Double doubleLink = new Double();
+            doubleLink.SoftLink = new EthernetLink(Net.Eth("Server", softPort));
+            doubleLink.ModemBLink = new EthernetLink(Net.Eth("Client", Net.FreePort()));
+            doubleLink.ModemRLink = new EthernetLink(Net.Eth("Client", ((IPEndPoint)reservePeer.LocalEndpoint).Port));
+            doubleLink.Start();
+            try
+            {
+                using (TcpClient software = Net.Connect(softPort))
+                using (TcpClient reserve = Net.Accept(reservePeer))
+                {
+                    Net.Write(software, Encoding.ASCII.GetBytes("up"));
+                    Assert.Equal("up", Encoding.ASCII.GetString(Net.Read(reserve, 2)));
+                    Net.Write(reserve, Encoding.ASCII.GetBytes("down"));
+                    Assert.Equal("down", Encoding.ASCII.GetString(Net.Read(software, 4)));
+                    software.Close();
+                    Assert.True(Net.Closed(reserve));
+                }
+            }
+            finally
+            {
+                doubleLink.Dispose();
+                reservePeer.Stop();
+            }
+        }
+
+        [Fact]
+        public void Double_WithServerModems_DropsTheSoftwareWhenNoModemIsIn_ElseUsesTheReserve()
+        {
+            int softPort = Net.FreePort(), reservePort = Net.FreePort();
+            Double doubleLink = new Double();
+            doubleLink.SoftLink = new EthernetLink(Net.Eth("Server", softPort));
+            doubleLink.ModemBLink = new EthernetLink(Net.Eth("Server", Net.FreePort()));
+            doubleLink.ModemRLink = new EthernetLink(Net.Eth("Server", reservePort));
+            doubleLink.Start();
+            try
+            {
+                using (TcpClient software = Net.Connect(softPort))
+                {
+                    Assert.True(Net.Closed(software));
+                }
+                using (TcpClient reserve = Net.Connect(reservePort))
+                {
+                    Ui.WaitFor(() => doubleLink.ModemRLink.IsConnected);
+                    using (TcpClient software = Net.Connect(softPort))
+                    {
+                        Net.Write(software, Encoding.ASCII.GetBytes("up"));
+                        Assert.Equal("up", Encoding.ASCII.GetString(Net.Read(reserve, 2)));
+                    }
+                }
+            }
+            finally
+            {
+                doubleLink.Dispose();
+            }
+        }
+
+        private static string StubsDirectory()
+        {
+            for (DirectoryInfo dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); dir != null; dir = dir.Parent)
+            {
+                if (File.Exists(Path.Combine(dir.FullName, "stubs", "modem.py"))) return Path.Combine(dir.FullName, "stubs");
+            }
+            throw new DirectoryNotFoundException("stubs");
+        }
+
+        private static bool Dial(SerialLink link)
+        {
+            using (ManualResetEvent connected = new ManualResetEvent(false))
+            {
+                EventHandler<EventArgs> handler = (s, e) => connected.Set();
+                link.ConnectedEventHandler += handler;
+                link.Connect();
+                Assert.True(connected.WaitOne(20000), "no ConnectedEventHandler");
+                link.ConnectedEventHandler -= handler;
+                return link.IsConnected;
+            }
+        }
+
+        [Fact]
+        public void SerialLink_DialsThroughTheModem_SendsAndHangsUp_AndReportsAFailedDial()
+        {
+            // Needs stubs/libptyioctl.so preloaded, as the README's test command does.
+            string line = Path.Combine(Environment.CurrentDirectory, "modem0");
+            Process modem = Process.Start(new ProcessStartInfo("python3", "\"" + Path.Combine(StubsDirectory(), "modem.py") + "\" \"" + line + "\"") { UseShellExecute = false });
+            TcpListener remote = new TcpListener(IPAddress.Loopback, 0);
+            remote.Start();
+            try
+            {
+                Ui.WaitFor(() => File.Exists(line));
+                STFConfig config = new STFConfig();
+                config.serialConfig.port = line;
+                config.serialConfig.baudrate = 9600;
+                config.serialConfig.dataBits = 8;
+                config.serialConfig.stopBits = 1;
+                config.serialConfig.handshake = 2;
+                config.phoneNumber = ((IPEndPoint)remote.LocalEndpoint).Port.ToString();
+                config.tonalPulse = 'T';
+                config.noDataTimeout = 60000;
+                using (SerialLink link = new SerialLink(config))
+                {
+                    link.Init();
+                    Assert.True(Dial(link), "not connected: is stubs/libptyioctl.so preloaded?");
+                    using (TcpClient far = Net.Accept(remote))
+                    {
+                        link.Send(Encoding.ASCII.GetBytes("to modem"));
+                        Assert.Equal("to modem", Encoding.ASCII.GetString(Net.Read(far, 8)));
+                        link.Disconnect();
+                        Assert.False(link.IsConnected);
+                        Assert.True(Net.Closed(far));
+                    }
+
+                    config.phoneNumber = Net.FreePort().ToString();
+                    link.DeInit();
+                    link.StfCfg = config;
+                    link.Init();
+                    Assert.False(Dial(link));
+
+                    // With no data sent for noDataTimeout ms the link hangs up by itself.
+                    config.phoneNumber = ((IPEndPoint)remote.LocalEndpoint).Port.ToString();
+                    config.noDataTimeout = 500;
+                    link.DeInit();
+                    link.StfCfg = config;
+                    link.Init();
+                    Assert.True(Dial(link));
+                    using (TcpClient far = Net.Accept(remote))
+                    {
+                        Assert.True(Net.Closed(far));
+                        Ui.WaitFor(() => !link.IsConnected);
+                    }
+                }
+            }
+            finally
+            {
+                remote.Stop();
+                modem.Kill();
+                modem.WaitForExit();
+            }
+        }
+    }
+}
