@@ -107,6 +107,7 @@ namespace SwitchRME
             {
                 item.Dl.Dispose();
             }
+            notifyIcon.Dispose();
         }
 
         private void notifyIcon_DoubleClick(object sender, EventArgs e)

@@ -88,6 +88,12 @@ namespace SwitchRME.Link
 			{
 				return;
 			}
+			if (_linkRole == LinkRole.Client)
+			{
+				// Under Mono a reused socket keeps its last connection's pending receive, which takes the next connection's first bytes.
+				DeInit();
+				Init();
+			}
             BeginConnectAsync();
         }
 
@@ -199,7 +205,9 @@ namespace SwitchRME.Link
 			}
 			else if (!_isConnected)
 			{
-				// A failed client attempt is reported too, so handlers must check IsConnected.
+				// A failed client attempt gets a fresh socket and is reported too, so handlers must check IsConnected.
+				DeInit();
+				Init();
 				this.RaiseEvent(ConnectedEventHandler, new EventArgs());
 			}
         }

@@ -13,33 +13,41 @@ namespace SwitchRME.Tests
     public class LinkTests : WorkDirTest
     {
         [Fact]
-        public void Double_FallsOverFromADeadBasicClientToTheReserveClient_AndRelaysBothWays()
+        public void Double_FallsOverFromADeadBasicClientToTheReserveClient_AndUsesTheBasicOnceItIsUp()
         {
-            int softPort = Net.FreePort();
+            int softPort = Net.FreePort(), basicPort = Net.FreePort();
+            TcpListener basicPeer = new TcpListener(IPAddress.Loopback, basicPort);
             TcpListener reservePeer = new TcpListener(IPAddress.Loopback, 0);
             reservePeer.Start();
             Double doubleLink = new Double();
             doubleLink.SoftLink = new EthernetLink(Net.Eth("Server", softPort));
-            doubleLink.ModemBLink = new EthernetLink(Net.Eth("Client", Net.FreePort()));
+            doubleLink.ModemBLink = new EthernetLink(Net.Eth("Client", basicPort));
             doubleLink.ModemRLink = new EthernetLink(Net.Eth("Client", ((IPEndPoint)reservePeer.LocalEndpoint).Port));
             doubleLink.Start();
             try
             {
-                using (TcpClient software = Net.Connect(softPort))
-                using (TcpClient reserve = Net.Accept(reservePeer))
+                // The basic's far end is down for the first software connection, then up for the next two.
+                for (int connection = 1; connection <= 3; connection++)
                 {
-                    Net.Write(software, Encoding.ASCII.GetBytes("up"));
-                    Assert.Equal("up", Encoding.ASCII.GetString(Net.Read(reserve, 2)));
-                    Net.Write(reserve, Encoding.ASCII.GetBytes("down"));
-                    Assert.Equal("down", Encoding.ASCII.GetString(Net.Read(software, 4)));
-                    software.Close();
-                    Assert.True(Net.Closed(reserve));
+                    if (connection == 2) basicPeer.Start();
+                    using (TcpClient software = Net.Connect(softPort))
+                    using (TcpClient modem = Net.Accept(connection == 1 ? reservePeer : basicPeer))
+                    {
+                        Ui.WaitFor(() => doubleLink.SoftLink.ReceiveCfg == Link.Link.ReceiveVariant.Event);
+                        Net.Write(software, Encoding.ASCII.GetBytes("up"));
+                        Assert.Equal("up", Encoding.ASCII.GetString(Net.Read(modem, 2)));
+                        Net.Write(modem, Encoding.ASCII.GetBytes("down"));
+                        Assert.Equal("down", Encoding.ASCII.GetString(Net.Read(software, 4)));
+                        software.Close();
+                        Assert.True(Net.Closed(modem));
+                    }
                 }
             }
             finally
             {
                 doubleLink.Dispose();
                 reservePeer.Stop();
+                basicPeer.Stop();
             }
         }
 

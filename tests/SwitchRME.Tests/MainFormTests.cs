@@ -104,9 +104,10 @@ namespace SwitchRME.Tests
                 using (TcpClient software = Net.Connect(softPort))
                 {
                     Net.Write(software, new byte[] { 0x01, 0xC0 });
-                    // An empty frame from the switch may come first; the data frame follows.
+                    // Empty frames from the switch may come first; the data frame follows.
                     byte[] frame = Net.Read(modem, 7);
-                    if (frame[3] == 0) frame = Net.Read(modem, 10);
+                    while (frame[3] == 0) frame = Net.Read(modem, 7);
+                    frame = frame.Concat(Net.Read(modem, 3)).ToArray();
                     Assert.Equal(new byte[] { 0xC0, 0x00, 0x00, 0x02, 0x00, 0x0A, 0x01, 0xC3, 0xE0, 0xC1 }, frame);
 
                     byte[] reply = ATSWP.PackToATSWP_00(Encoding.ASCII.GetBytes("pong"));
