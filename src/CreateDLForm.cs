@@ -89,7 +89,18 @@ namespace SwitchRME
     /// </summary>
     private void _craeteButton_Click(object sender, EventArgs e)
     {
-      RaiseOnApply(DoubleLink);
+      Double doubleLink;
+      try
+      {
+        doubleLink = DoubleLink;
+      }
+      catch (Exception err) when (err is FormatException || err is OverflowException)
+      {
+        // An empty or too large number keeps the dialog open.
+        MessageBox.Show(this, err.Message);
+        return;
+      }
+      RaiseOnApply(doubleLink);
       Close();
     }
 

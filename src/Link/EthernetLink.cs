@@ -41,8 +41,8 @@ namespace SwitchRME.Link
         public override void Init()
         {
             if (_isInited) return;
-            IPAddress ipAddr = IPAddress.Any;
-            IPAddress.TryParse(_ethernetConfig.tcpipConfig.host, out ipAddr);
+            IPAddress ipAddr;
+            if (!IPAddress.TryParse(_ethernetConfig.tcpipConfig.host, out ipAddr)) ipAddr = IPAddress.Any;
             IPEndPoint ipEndPoint = new IPEndPoint(ipAddr, (int)_ethernetConfig.tcpipConfig.port);
             var addr = ((Socket.OSSupportsIPv6) && (ipEndPoint.AddressFamily == AddressFamily.InterNetworkV6)) ? AddressFamily.InterNetworkV6 : AddressFamily.InterNetwork;
             Socket sTcpSocket = new Socket(addr, SocketType.Stream, ProtocolType.Tcp);
@@ -110,8 +110,17 @@ namespace SwitchRME.Link
                 {
 					_socketReceiveEventArg.Completed -= SocketEventArg_Completed;
 					_socketReceiveEventArg.Dispose();
-					_cTcpSocket.Shutdown(SocketShutdown.Both);
-					_cTcpSocket.Disconnect(_ethernetConfig.socketRole.Equals("Client"));
+					try
+					{
+						_cTcpSocket.Shutdown(SocketShutdown.Both);
+						_cTcpSocket.Disconnect(_ethernetConfig.socketRole.Equals("Client"));
+					}
+					catch (Exception err)
+					{
+						// A reset connection may refuse these; it is closed all the same.
+						Console.Write("Message: " + err.Message + "\r\nTarget: " + err.TargetSite + "\r\nTrace: " + err.StackTrace);
+					}
+					_cTcpSocket.Close();
 					_isConnected = false;
 					this.RaiseEvent(DisconnectedEventHandler, new EventArgs());
                 }
@@ -131,7 +140,8 @@ namespace SwitchRME.Link
                         ConnectCallback(sender, e);
                         break;
                     case SocketAsyncOperation.Receive:
-                        if ((sender as Socket).Connected) ReceiveCallback(sender, e);
+                        // Only the current connection's receive counts, even once a reset has cleared Connected.
+                        if (sender == _cTcpSocket) ReceiveCallback(sender, e);
                         break;
                 }
             }
@@ -175,6 +185,7 @@ namespace SwitchRME.Link
                 else
                 {
                     socket.Disconnect(_linkRole == LinkRole.Client);
+                    socket.Close();
                 }
 				if (personal)
 				{
@@ -245,23 +256,31 @@ namespace SwitchRME.Link
                     Disconnect();
                 }
             }
+            else
+            {
+                Disconnect();
+            }
         }
 
         private void RaiseReceive(byte[] bytes, int startIndex, int length)
         {
-            switch (_receiveCfg)
+            // The I/O thread and the ReceiveCfg setter take turns with the buffer.
+            lock (_receiveBuffer)
             {
-				case ReceiveVariant.Event:
-					this.RaiseEvent(DataReceivedEventHandler, new DataReceivedArgs(bytes, 0, length));
-					break;
-				case ReceiveVariant.Buffering:
-                    for (int i = startIndex; i < (startIndex + length); i++)
-                    {
-                        _receiveBuffer.Add(bytes[i]);
-                    }
-					break;
-                default:
-                    break;
+                switch (_receiveCfg)
+                {
+					case ReceiveVariant.Event:
+						this.RaiseEvent(DataReceivedEventHandler, new DataReceivedArgs(bytes, 0, length));
+						break;
+					case ReceiveVariant.Buffering:
+                        for (int i = startIndex; i < (startIndex + length); i++)
+                        {
+                            _receiveBuffer.Add(bytes[i]);
+                        }
+						break;
+                    default:
+                        break;
+                }
             }
         }
 
@@ -333,6 +352,8 @@ namespace SwitchRME.Link
                     }
                     break;
                 }
+				// A server waits with the lock released, so its current connection's data still flows.
+				else if (_linkRole == LinkRole.Server) System.Threading.Monitor.Wait(_lockSynch, 100);
 				else System.Threading.Thread.Sleep(100);
             }
             return r;
@@ -413,16 +434,19 @@ namespace SwitchRME.Link
 			}
             set
             {
-                _receiveCfg = value;
-                if (value == ReceiveVariant.Event)
+                lock (_receiveBuffer)
                 {
-                    byte[] bytes = _receiveBuffer.ToArray();
-                    _receiveBuffer.Clear();
-                    RaiseReceive(bytes, 0, bytes.Length);
-                }
-                else if (value == ReceiveVariant.Discard)
-                {
-                    _receiveBuffer.Clear();
+                    _receiveCfg = value;
+                    if (value == ReceiveVariant.Event)
+                    {
+                        byte[] bytes = _receiveBuffer.ToArray();
+                        _receiveBuffer.Clear();
+                        RaiseReceive(bytes, 0, bytes.Length);
+                    }
+                    else if (value == ReceiveVariant.Discard)
+                    {
+                        _receiveBuffer.Clear();
+                    }
                 }
             }
 		}

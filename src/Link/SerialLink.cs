@@ -127,7 +127,7 @@ namespace SwitchRME.Link
                             _noDataTimer.Change(_stfConfig.noDataTimeout, -1);
                         }
                     }
-                    catch { }
+                    catch { _serialPort.Close(); }
                 }
                 // This is raised whether or not the connection succeeded, even after an exception,
                 // so handlers must check the connection state.
@@ -150,23 +150,27 @@ namespace SwitchRME.Link
                     _serialPort.DataReceived -= _serialPort_DataReceived;
                     _serialPort.PinChanged -= _serialPort_PinChanged;
                     _noDataTimer.Change(-1, -1);
-                    if (!string.IsNullOrEmpty(_stfConfig.phoneNumber))
+                    try
                     {
-                        // A local flag is needed because _breakFlag is now true and would make
-                        // SRAt return at once.
-                        bool bRespRecvFlag = false;
-                        bool statusOk = false;
-                        for (int i = 0; (i < 3) && !statusOk; i++)
+                        if (!string.IsNullOrEmpty(_stfConfig.phoneNumber))
                         {
-                            // "+++" is tried up to three times before ATH0 is sent.
-                            statusOk = SRAt("+++", 2000, ref bRespRecvFlag).StartsWith("OK");
-                        }
-                        if (statusOk)
-                        {
-                            statusOk = SRAt("ATH0", 2000, ref bRespRecvFlag).StartsWith("NO CARRIER");
+                            // A local flag is needed because _breakFlag is now true and would make
+                            // SRAt return at once.
+                            bool bRespRecvFlag = false;
+                            bool statusOk = false;
+                            for (int i = 0; (i < 3) && !statusOk; i++)
+                            {
+                                // "+++" is tried up to three times before ATH0 is sent.
+                                statusOk = SRAt("+++", 2000, ref bRespRecvFlag).StartsWith("OK");
+                            }
+                            if (statusOk)
+                            {
+                                statusOk = SRAt("ATH0", 2000, ref bRespRecvFlag).StartsWith("NO CARRIER");
+                            }
                         }
                     }
-                    // The port is closed even if the modem never answered.
+                    catch { }
+                    // The port is closed even if the modem never answered or the line failed.
                     _serialPort.Close();
                     _isConnected = false;
                     this.RaiseEvent(DisconnectedEventHandler, new EventArgs());
@@ -204,7 +208,7 @@ namespace SwitchRME.Link
                 if (_serialPort.BytesToRead != 0)
                 {
                     buffer = new byte[_serialPort.BytesToRead];
-                    ReadProxy(buffer, 0, buffer.Length);
+                    Array.Resize(ref buffer, ReadProxy(buffer, 0, buffer.Length));
                     list.AddRange(buffer);
                     for (int j = startIndex; j < list.Count; j++)
                     {
@@ -256,7 +260,7 @@ namespace SwitchRME.Link
                     while (_serialPort.BytesToRead != 0)
                     {
                         byte[] buffer = new byte[_serialPort.BytesToRead];
-                        ReadProxy(buffer, 0, buffer.Length);
+                        Array.Resize(ref buffer, ReadProxy(buffer, 0, buffer.Length));
                         list.AddRange(buffer);
                         Thread.Sleep(10);
                     }
@@ -271,7 +275,7 @@ namespace SwitchRME.Link
             int readed = _serialPort.Read(buffer, offset, count);
             // Every read and write is also reported to DataTxRxEventHandler.
             if (readed > 0)
-                this.RaiseEvent(DataTxRxEventHandler, new DataTxRxArgs(DataTxRxArgs.TxRx.Rx, buffer, offset, count));
+                this.RaiseEvent(DataTxRxEventHandler, new DataTxRxArgs(DataTxRxArgs.TxRx.Rx, buffer, offset, readed));
             return readed;
         }
 

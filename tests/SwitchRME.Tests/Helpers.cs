@@ -76,7 +76,7 @@ namespace SwitchRME.Tests
         /// <summary>
         /// Calls open, which shows a modal T, and hands the dialog to act once it is visible.
         /// </summary>
-        public static void WithDialog<T>(System.Action open, Action<T> act) where T : Form
+        public static void WithDialog<T>(System.Action open, Action<T> act, Func<T, bool> which = null) where T : Form
         {
             Exception failure = null;
             using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer())
@@ -84,7 +84,7 @@ namespace SwitchRME.Tests
                 timer.Interval = 50;
                 timer.Tick += (s, e) =>
                 {
-                    T dialog = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                    T dialog = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && (which == null || which(f)));
                     if (dialog == null) return;
                     timer.Stop();
                     try { act(dialog); }
@@ -113,6 +113,17 @@ namespace SwitchRME.Tests
             Type(Application.OpenForms.OfType<AuthenticationForm>().Single(), "admin");
             WaitFor(() => form.Visible);
             return form;
+        }
+
+        /// <summary>
+        /// Clicks the dialog's apply button and tells whether it showed a message box.
+        /// </summary>
+        public static bool ApplyShowsMessage(CreateDLForm dialog)
+        {
+            bool shown = false;
+            WithDialog<Form>(() => Get<Button>(dialog, "_applyButton").PerformClick(), box => { shown = true; box.Close(); },
+                f => !(f is MainForm || f is CreateDLForm));
+            return shown;
         }
     }
 

@@ -56,7 +56,10 @@ namespace SwitchRME.Tests
         {
             int softPort = Net.FreePort(), reservePort = Net.FreePort();
             Double doubleLink = new Double();
-            doubleLink.SoftLink = new EthernetLink(Net.Eth("Server", softPort));
+            EthernetConfig soft = Net.Eth("Server", softPort);
+            // With no host given, the software port listens on every address.
+            soft.tcpipConfig.host = "";
+            doubleLink.SoftLink = new EthernetLink(soft);
             doubleLink.ModemBLink = new EthernetLink(Net.Eth("Server", Net.FreePort()));
             doubleLink.ModemRLink = new EthernetLink(Net.Eth("Server", reservePort));
             doubleLink.Start();
@@ -73,6 +76,14 @@ namespace SwitchRME.Tests
                     {
                         Net.Write(software, Encoding.ASCII.GetBytes("up"));
                         Assert.Equal("up", Encoding.ASCII.GetString(Net.Read(reserve, 2)));
+                        Net.Write(software, Encoding.ASCII.GetBytes("unread"));
+                        Ui.WaitFor(() => reserve.Available > 0);
+                    }
+                    // A modem that closes with bytes unread resets its connection, and is then no longer used.
+                    reserve.Client.Close();
+                    using (TcpClient software = Net.Connect(softPort))
+                    {
+                        Assert.True(Net.Closed(software));
                     }
                 }
             }
@@ -104,6 +115,19 @@ namespace SwitchRME.Tests
             }
         }
 
+        /// <summary>
+        /// A line whose modem gives these replies to the first commands, then hangs up at the next one.
+        /// </summary>
+        private static string DyingLine(string name, params string[] replies)
+        {
+            string path = Path.Combine(Environment.CurrentDirectory, name);
+            string script = "import os,pty,sys,tty; m,s=pty.openpty(); tty.setraw(s); os.symlink(os.ttyname(s),sys.argv[1]); "
+                + "[(os.read(m,64), os.write(m,b'\\r\\n'+r.encode()+b'\\r\\n')) for r in sys.argv[2:]]; os.read(m,64)";
+            Process.Start(new ProcessStartInfo("python3", "-c \"" + script + "\" \"" + path + "\" " + string.Join(" ", replies)) { UseShellExecute = false });
+            Ui.WaitFor(() => File.Exists(path));
+            return path;
+        }
+
         [Fact]
         public void SerialLink_DialsThroughTheModem_SendsAndHangsUp_AndReportsAFailedDial()
         {
@@ -116,7 +140,8 @@ namespace SwitchRME.Tests
             {
                 Ui.WaitFor(() => File.Exists(line));
                 STFConfig config = new STFConfig();
-                config.serialConfig.port = line;
+                // This line's modem answers ATH1 and hangs up, so the dial fails after the port is open.
+                config.serialConfig.port = DyingLine("modem1", "OK");
                 config.serialConfig.baudrate = 9600;
                 config.serialConfig.dataBits = 8;
                 config.serialConfig.stopBits = 1;
@@ -126,6 +151,12 @@ namespace SwitchRME.Tests
                 config.noDataTimeout = 60000;
                 using (SerialLink link = new SerialLink(config))
                 {
+                    link.Init();
+                    Assert.False(Dial(link));
+
+                    config.serialConfig.port = line;
+                    link.DeInit();
+                    link.StfCfg = config;
                     link.Init();
                     Assert.True(Dial(link), "not connected: is stubs/libptyioctl.so preloaded?");
                     using (TcpClient far = Net.Accept(remote))
@@ -155,6 +186,16 @@ namespace SwitchRME.Tests
                         Assert.True(Net.Closed(far));
                         Ui.WaitFor(() => !link.IsConnected);
                     }
+
+                    // A line that fails during the hang-up is still closed.
+                    config.serialConfig.port = DyingLine("modem2", "OK", "CONNECT");
+                    config.noDataTimeout = 60000;
+                    link.DeInit();
+                    link.StfCfg = config;
+                    link.Init();
+                    Assert.True(Dial(link));
+                    link.Disconnect();
+                    Assert.False(link.IsConnected);
                 }
             }
             finally

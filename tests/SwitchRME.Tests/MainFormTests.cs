@@ -56,9 +56,17 @@ namespace SwitchRME.Tests
             MainForm form = Ui.ShowUnlocked();
             Ui.WithDialog<CreateDLForm>(() => Ui.Click(form, "createToolStripMenuItem"), dialog =>
             {
-                Ui.Get<TextBox>(dialog, "softPortTextBox").Text = softPort.ToString();
+                // An empty or too large port is refused with a message, and the dialog stays.
+                TextBox softPortTextBox = Ui.Get<TextBox>(dialog, "softPortTextBox");
+                softPortTextBox.Text = "";
+                Assert.True(Ui.ApplyShowsMessage(dialog));
+                softPortTextBox.Text = softPort.ToString();
                 Ui.Get<ComboBox>(dialog, "basicLinkTypeComboBox").Text = "EthernetLink";
-                Ui.Get<TextBox>(Ui.Get<EthernetCfg>(dialog, "basicEthCfg"), "portTextBox").Text = basicPort.ToString();
+                TextBox basicPortTextBox = Ui.Get<TextBox>(Ui.Get<EthernetCfg>(dialog, "basicEthCfg"), "portTextBox");
+                basicPortTextBox.Text = "99999";
+                Assert.True(Ui.ApplyShowsMessage(dialog));
+                Assert.True(dialog.Visible);
+                basicPortTextBox.Text = basicPort.ToString();
                 Ui.Get<TextBox>(Ui.Get<EthernetCfg>(dialog, "reserveEthCfg"), "portTextBox").Text = reservePort.ToString();
                 Ui.Get<Button>(dialog, "_applyButton").PerformClick();
             });
@@ -116,10 +124,15 @@ namespace SwitchRME.Tests
                     Net.Write(modem, reply.Skip(3).ToArray());
                     Assert.Equal("pong", Encoding.ASCII.GetString(Net.Read(software, 4)));
 
-                    // The ID query naming this modem is answered with selfId.
+                    // The ID query naming this modem is answered with selfId, even while another
+                    // peer has sent only part of its name.
+                    TcpClient stray = Net.Connect(basicPort);
+                    Net.Write(stray, Encoding.ASCII.GetBytes("CLIE"));
+                    System.Threading.Thread.Sleep(300);
                     Net.Write(modem, new byte[] { 0xC0, 0xC6, 0x00, 0x0F, 0x00 }.Concat(Encoding.ASCII.GetBytes("CLIENT_1\n")).Concat(new byte[] { 0xC1 }).ToArray());
                     byte[] idReply = ATSWP.PackToATSWP_C6A("ATSSERV");
                     Assert.Equal(idReply, Net.Read(modem, idReply.Length));
+                    stray.Close();
                 }
             }
 
@@ -156,6 +169,8 @@ namespace SwitchRME.Tests
                 Assert.Equal(softPort.ToString(), softPortTextBox.Text);
                 Assert.Equal("EthernetLink", Ui.Get<ComboBox>(dialog, "basicLinkTypeComboBox").Text);
                 Assert.Equal("M1", Ui.Get<TextBox>(Ui.Get<EthernetCfg>(dialog, "basicEthCfg"), "modemIdTextBox").Text);
+                softPortTextBox.Text = "";
+                Assert.True(Ui.ApplyShowsMessage(dialog));
                 softPortTextBox.Text = newSoftPort.ToString();
                 Ui.Get<Button>(dialog, "_applyButton").PerformClick();
             });
