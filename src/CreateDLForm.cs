@@ -157,7 +157,7 @@ namespace SwitchRME
     }
     private void _softPortTextBox_KeyPress(object sender, KeyPressEventArgs e)
     {
-      e.Handled = SwitchRME.ControlHandlerF.PortTextBoxKeyPress((TextBox)sender, e.KeyChar);
+      e.Handled = SwitchRME.ControlHandler.PortTextBoxKeyPress((TextBox)sender, e.KeyChar);
     }
 
     private void basicLinkTypeComboBox_TextChanged(object sender, EventArgs e)

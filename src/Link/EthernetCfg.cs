@@ -264,7 +264,7 @@ namespace SwitchRME.Link
         {
             // Setting Handled to true drops the key, so the helper decides which characters reach
             // the port box.
-            e.Handled = ControlHandlerF.PortTextBoxKeyPress((TextBox)sender, e.KeyChar);
+            e.Handled = ControlHandler.PortTextBoxKeyPress((TextBox)sender, e.KeyChar);
         }
 
         private void atswpEnableCheckBox_CheckedChanged(object sender, EventArgs e)

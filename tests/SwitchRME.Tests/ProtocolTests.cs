@@ -62,13 +62,13 @@ namespace SwitchRME.Tests
             {
                 textBox.Text = "6553";
                 textBox.SelectionStart = 4;
-                Assert.False(ControlHandlerF.PortTextBoxKeyPress(textBox, '5'));
-                Assert.True(ControlHandlerF.PortTextBoxKeyPress(textBox, '6'));
-                Assert.True(ControlHandlerF.PortTextBoxKeyPress(textBox, 'a'));
-                Assert.False(ControlHandlerF.PortTextBoxKeyPress(textBox, '\b'));
+                Assert.False(ControlHandler.PortTextBoxKeyPress(textBox, '5'));
+                Assert.True(ControlHandler.PortTextBoxKeyPress(textBox, '6'));
+                Assert.True(ControlHandler.PortTextBoxKeyPress(textBox, 'a'));
+                Assert.False(ControlHandler.PortTextBoxKeyPress(textBox, '\b'));
                 textBox.Text = "99999";
                 textBox.SelectAll();
-                Assert.False(ControlHandlerF.PortTextBoxKeyPress(textBox, '1'));
+                Assert.False(ControlHandler.PortTextBoxKeyPress(textBox, '1'));
             }
         }
 

@@ -6,7 +6,7 @@ namespace SwitchRME
 	/// <summary>
 	/// Summary description for ControlHandler.
 	/// </summary>
-	internal class ControlHandlerF	// static class
+	internal class ControlHandler	// static class
 	{
 		/// <summary>
 		/// Returns false only for Backspace or when the edited text parses as a ushort; every other
