@@ -35,7 +35,7 @@ namespace SwitchRME
             this._applyButton = new System.Windows.Forms.Button();
             this.ccfgTabControl = new System.Windows.Forms.TabControl();
             this.softCCfgTabPage = new System.Windows.Forms.TabPage();
-            this.basicCCfgTabControl = new System.Windows.Forms.TabPage();
+            this.basicCCfgTabPage = new System.Windows.Forms.TabPage();
             this.basicTableLayoutPanel = new System.Windows.Forms.TableLayoutPanel();
             this.basicLinkTypeComboBox = new System.Windows.Forms.ComboBox();
             this.reserveTabPage = new System.Windows.Forms.TabPage();
@@ -43,7 +43,7 @@ namespace SwitchRME
             this.reserveLinkTypeComboBox = new System.Windows.Forms.ComboBox();
             this.ccfgTabControl.SuspendLayout();
             this.softCCfgTabPage.SuspendLayout();
-            this.basicCCfgTabControl.SuspendLayout();
+            this.basicCCfgTabPage.SuspendLayout();
             this.basicTableLayoutPanel.SuspendLayout();
             this.reserveTabPage.SuspendLayout();
             this.reserveTableLayoutPanel.SuspendLayout();
@@ -111,7 +111,7 @@ namespace SwitchRME
             | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
             this.ccfgTabControl.Controls.Add(this.softCCfgTabPage);
-            this.ccfgTabControl.Controls.Add(this.basicCCfgTabControl);
+            this.ccfgTabControl.Controls.Add(this.basicCCfgTabPage);
             this.ccfgTabControl.Controls.Add(this.reserveTabPage);
             this.ccfgTabControl.Location = new System.Drawing.Point(12, 12);
             this.ccfgTabControl.Name = "ccfgTabControl";
@@ -133,16 +133,16 @@ namespace SwitchRME
             this.softCCfgTabPage.Text = "Software";
             this.softCCfgTabPage.UseVisualStyleBackColor = true;
             // 
-            // basicCCfgTabControl
+            // basicCCfgTabPage
             // 
-            this.basicCCfgTabControl.Controls.Add(this.basicTableLayoutPanel);
-            this.basicCCfgTabControl.Location = new System.Drawing.Point(4, 25);
-            this.basicCCfgTabControl.Name = "basicCCfgTabControl";
-            this.basicCCfgTabControl.Padding = new System.Windows.Forms.Padding(3);
-            this.basicCCfgTabControl.Size = new System.Drawing.Size(269, 341);
-            this.basicCCfgTabControl.TabIndex = 1;
-            this.basicCCfgTabControl.Text = "Basic";
-            this.basicCCfgTabControl.UseVisualStyleBackColor = true;
+            this.basicCCfgTabPage.Controls.Add(this.basicTableLayoutPanel);
+            this.basicCCfgTabPage.Location = new System.Drawing.Point(4, 25);
+            this.basicCCfgTabPage.Name = "basicCCfgTabPage";
+            this.basicCCfgTabPage.Padding = new System.Windows.Forms.Padding(3);
+            this.basicCCfgTabPage.Size = new System.Drawing.Size(269, 341);
+            this.basicCCfgTabPage.TabIndex = 1;
+            this.basicCCfgTabPage.Text = "Basic";
+            this.basicCCfgTabPage.UseVisualStyleBackColor = true;
             // 
             // basicTableLayoutPanel
             // 
@@ -225,7 +225,7 @@ namespace SwitchRME
             this.ccfgTabControl.ResumeLayout(false);
             this.softCCfgTabPage.ResumeLayout(false);
             this.softCCfgTabPage.PerformLayout();
-            this.basicCCfgTabControl.ResumeLayout(false);
+            this.basicCCfgTabPage.ResumeLayout(false);
             this.basicTableLayoutPanel.ResumeLayout(false);
             this.reserveTabPage.ResumeLayout(false);
             this.reserveTableLayoutPanel.ResumeLayout(false);
@@ -241,7 +241,7 @@ namespace SwitchRME
         private IPAddressControlLib.IPAddressControl softIpAddressControl;
         private System.Windows.Forms.TabControl ccfgTabControl;
         private System.Windows.Forms.TabPage softCCfgTabPage;
-        private System.Windows.Forms.TabPage basicCCfgTabControl;
+        private System.Windows.Forms.TabPage basicCCfgTabPage;
         private System.Windows.Forms.TabPage reserveTabPage;
         private System.Windows.Forms.ComboBox reserveLinkTypeComboBox;
         private System.Windows.Forms.TableLayoutPanel reserveTableLayoutPanel;
