@@ -98,7 +98,6 @@ namespace SwitchRME
                         if (wSubLen == data.Length && wSubLen - 7 >= wLen)
                         {
                             List<byte> list = new List<byte>();
-                            int j = 0;
                             int i = 6;
                             while (i < wSubLen - 1)
                             {
@@ -111,7 +110,6 @@ namespace SwitchRME
                                 else
                                     list.Add(data[i]);
                                 i++;
-                                j++;
                             }
                             // The frame is accepted only if unescaping yields exactly the declared
                             // payload length.

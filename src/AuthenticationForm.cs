@@ -64,8 +64,7 @@ namespace SwitchRME
             var md5 = MD5.Create();
             byte[] data = Encoding.UTF8.GetBytes(str);
             byte[] hash = md5.ComputeHash(data, 0, data.Length);
-            string s = ToHexa(hash);
-            return s;
+            return ToHexa(hash);
         }
 
         public static string ToHexa(byte[] data)

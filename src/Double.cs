@@ -110,11 +110,11 @@ namespace SwitchRME
         {
 			if (!ReferenceEquals(oldLink, newLink))
 			{
-				if (!(oldLink == null))
+				if (oldLink != null)
 				{
 					oldLink.DeInit();
 				}
-				if (!(newLink == null))
+				if (newLink != null)
 				{
 					newLink.DataTxRxEventHandler += _DataTxRxEventHandler;
                     newLink.ConnectedEventHandler += _softLink_ConnectedEventHandler;
@@ -129,11 +129,11 @@ namespace SwitchRME
         {
 			if (!ReferenceEquals(oldLink, newLink))
 			{
-				if (!(oldLink == null))
+				if (oldLink != null)
 				{
 					oldLink.DeInit();
 				}
-				if (!(newLink == null))
+				if (newLink != null)
 				{
 					newLink.DataTxRxEventHandler += _DataTxRxEventHandler;
 

@@ -242,7 +242,7 @@ namespace SwitchRME.Link
                     socketRoleComboBox.Text = config.socketRole;
                     // This assignment raises CheckedChanged, which enables or disables the ID
                     // boxes to match.
-                    atswpEnableCheckBox.Checked = Convert.ToBoolean(config.atswpEnable);
+                    atswpEnableCheckBox.Checked = config.atswpEnable;
                     selfIdTextBox.Text = config.selfId;
                     modemIdTextBox.Text = config.modemId;
                 }

@@ -43,7 +43,7 @@ namespace SwitchRME.Link
             if (_isInited) return;
             IPAddress ipAddr;
             if (!IPAddress.TryParse(_ethernetConfig.tcpipConfig.host, out ipAddr)) ipAddr = IPAddress.Any;
-            IPEndPoint ipEndPoint = new IPEndPoint(ipAddr, (int)_ethernetConfig.tcpipConfig.port);
+            IPEndPoint ipEndPoint = new IPEndPoint(ipAddr, _ethernetConfig.tcpipConfig.port);
             var addr = ((Socket.OSSupportsIPv6) && (ipEndPoint.AddressFamily == AddressFamily.InterNetworkV6)) ? AddressFamily.InterNetworkV6 : AddressFamily.InterNetwork;
             Socket sTcpSocket = new Socket(addr, SocketType.Stream, ProtocolType.Tcp);
             if (_ethernetConfig.socketRole == "Server")
