@@ -22,20 +22,20 @@ namespace SwitchRME
         public byte[][] AnalyseATSWP(byte[] bytes)
         {
             List<byte[]> list = new List<byte[]>();
-            foreach (byte num in bytes)
+            foreach (byte b in bytes)
             {
                 // A C0 always starts a new frame and drops any unfinished one. Bytes outside a
                 // frame are ignored.
-                if ((num == 0xc0) && (this._residue.Count != 0))
+                if ((b == 0xc0) && (this._residue.Count != 0))
                 {
                     this._residue.Clear();
                 }
-                else if ((num != 0xc0) && (this._residue.Count == 0))
+                else if ((b != 0xc0) && (this._residue.Count == 0))
                 {
                     continue;
                 }
-                this._residue.Add(num);
-                if (num == 0xc1)
+                this._residue.Add(b);
+                if (b == 0xc1)
                 {
                     list.Add(this._residue.ToArray());
                     this._residue.Clear();

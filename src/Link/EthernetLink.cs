@@ -162,15 +162,15 @@ namespace SwitchRME.Link
             if (e.SocketError == SocketError.Success)
             {
                 _breakFlag = true;
-                bool personal = true;
+                bool identified = true;
                 // A connect leaves AcceptSocket null; the client's own socket is the connected one.
                 Socket socket = e.AcceptSocket ?? _cTcpSocket;
                 e.AcceptSocket = null;
 				if (_ethernetConfig.atswpEnable)
 				{
-					personal = ATSWPIdettify(socket);
+					identified = ATSWPIdettify(socket);
 				}
-				if (personal)
+				if (identified)
                 {
 					if (_linkRole == LinkRole.Server)
 					{
@@ -187,7 +187,7 @@ namespace SwitchRME.Link
                     socket.Disconnect(_linkRole == LinkRole.Client);
                     socket.Close();
                 }
-				if (personal)
+				if (identified)
 				{
 					// Created before handlers run, since one may Disconnect at once.
 					_socketReceiveEventArg = new SocketAsyncEventArgs();
@@ -198,8 +198,8 @@ namespace SwitchRME.Link
 
 					try
 					{
-						bool bytesReceive = _cTcpSocket.ReceiveAsync(_socketReceiveEventArg);
-						if (!bytesReceive)
+						bool pending = _cTcpSocket.ReceiveAsync(_socketReceiveEventArg);
+						if (!pending)
 						{
 							ReceiveCallback(_cTcpSocket, _socketReceiveEventArg);
 						}
@@ -240,8 +240,8 @@ namespace SwitchRME.Link
 					}
                     try
                     {
-                        bool connectState = _cTcpSocket.ReceiveAsync(_socketReceiveEventArg);
-                        if (!connectState)
+                        bool pending = _cTcpSocket.ReceiveAsync(_socketReceiveEventArg);
+                        if (!pending)
                         {
                             ReceiveCallback(_cTcpSocket, _socketReceiveEventArg);
                         }
@@ -367,16 +367,16 @@ namespace SwitchRME.Link
                 {
                     if (_linkRole == LinkRole.Server)
 					{
-						bool connectState = _sTcpSocket.AcceptAsync(_socketConnectEventArg);
-						if (!connectState)
+						bool pending = _sTcpSocket.AcceptAsync(_socketConnectEventArg);
+						if (!pending)
 						{
 							AcceptCallback(_sTcpSocket, _socketConnectEventArg);
 						}
                     }
                     else if (_linkRole == LinkRole.Client) 
                     {
-                        bool connectState = _cTcpSocket.ConnectAsync(_socketConnectEventArg);
-                        if (!connectState)
+                        bool pending = _cTcpSocket.ConnectAsync(_socketConnectEventArg);
+                        if (!pending)
                         {
                             ConnectCallback(_sTcpSocket, _socketConnectEventArg);
                         }

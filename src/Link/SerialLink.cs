@@ -201,7 +201,7 @@ namespace SwitchRME.Link
             buffer = Encoding.ASCII.GetBytes(at);
             WriteProxy(buffer, 0, buffer.Length);
             List<byte> list = new List<byte>();
-            List<ushort> list2 = new List<ushort>();
+            List<ushort> crlfIndexes = new List<ushort>();
             ushort startIndex = 0;
             while ((timeout >= 0) && !breakFlag)
             {
@@ -214,14 +214,14 @@ namespace SwitchRME.Link
                     {
                         if (((list[j] == 13) && ((list.Count - j) >= 2)) && (list[j + 1] == 10))
                         {
-                            list2.Add((ushort)j);
+                            crlfIndexes.Add((ushort)j);
                         }
                     }
                     // Scanning restarts at the last byte so a CR ending one chunk pairs with an LF
                     // in the next.
                     startIndex = (ushort)(list.Count - 1);
                 }
-                else if (list2.Count != 0)
+                else if (crlfIndexes.Count != 0)
                 {
                     // Once a CRLF has been seen, the first poll with no new bytes ends the wait.
                     // Time is counted in 100 ms sleeps only.
@@ -232,10 +232,10 @@ namespace SwitchRME.Link
             }
             // At least two CRLFs are needed, and the result is the text between the first CRLF and
             // the last. An echoed "ATH1\r\r\nOK\r\n" gives "OK", and a single line gives "".
-            if (list2.Count > 1)
+            if (crlfIndexes.Count > 1)
             {
-                list.RemoveRange(list2[list2.Count - 1], list.Count - list2[list2.Count - 1]);
-                list.RemoveRange(0, list2[0] + 2);
+                list.RemoveRange(crlfIndexes[crlfIndexes.Count - 1], list.Count - crlfIndexes[crlfIndexes.Count - 1]);
+                list.RemoveRange(0, crlfIndexes[0] + 2);
                 buffer = list.ToArray();
             }
             else buffer = null;
