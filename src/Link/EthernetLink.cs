@@ -24,7 +24,7 @@ namespace SwitchRME.Link
         protected Socket _cTcpSocket;
         private SocketAsyncEventArgs _socketConnectEventArg;
         private SocketAsyncEventArgs _socketReceiveEventArg;
-        private StreemAnalyser _streemAnalyser;
+        private StreamAnalyser _streamAnalyser;
 
         #region Link events
         public override event EventHandler<DataTxRxArgs> DataTxRxEventHandler;
@@ -35,7 +35,7 @@ namespace SwitchRME.Link
         public EthernetLink(EthernetConfig ethernetConfig)
         {
             _ethernetConfig = ethernetConfig;
-            _streemAnalyser = new StreemAnalyser();
+            _streamAnalyser = new StreamAnalyser();
         }
 
         public override void Init()
@@ -232,7 +232,7 @@ namespace SwitchRME.Link
                     this.RaiseEvent(DataTxRxEventHandler, new DataTxRxArgs(DataTxRxArgs.TxRx.Rx, e.Buffer, 0, e.BytesTransferred));
 					if (_ethernetConfig.atswpEnable)
 					{
-						DriveThroughStreemAnalyser(e.Buffer, 0, e.BytesTransferred);
+						DriveThroughStreamAnalyser(e.Buffer, 0, e.BytesTransferred);
 					}
 					else
 					{
@@ -299,11 +299,11 @@ namespace SwitchRME.Link
             return sended;
         }
 
-		private void DriveThroughStreemAnalyser(byte[] bytes, int startIndex, int length)
+		private void DriveThroughStreamAnalyser(byte[] bytes, int startIndex, int length)
         {
             byte cmd;
-            byte[][] streemATSWP = _streemAnalyser.AnalyseATSWP(bytes, startIndex, length);
-			foreach (byte[] atswp in streemATSWP)
+            byte[][] streamATSWP = _streamAnalyser.AnalyseATSWP(bytes, startIndex, length);
+			foreach (byte[] atswp in streamATSWP)
 			{
 				byte[] data = ATSWP.UnpackFromATSWP(atswp, out cmd);
 				if(cmd == 0x00)

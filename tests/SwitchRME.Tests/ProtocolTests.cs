@@ -40,9 +40,9 @@ namespace SwitchRME.Tests
         }
 
         [Fact]
-        public void StreemAnalyser_JoinsSplitFrames_DropsJunkAndRestartsOnC0()
+        public void StreamAnalyser_JoinsSplitFrames_DropsJunkAndRestartsOnC0()
         {
-            StreemAnalyser analyser = new StreemAnalyser();
+            StreamAnalyser analyser = new StreamAnalyser();
             Assert.Empty(analyser.AnalyseATSWP(new byte[] { 0x55, 0xC0, 0x00, 0x01 }));
             byte[][] frames = analyser.AnalyseATSWP(new byte[] { 0x99, 0x02, 0x03, 0xC1, 0x07, 0xC0, 0x04, 0xC0, 0x05, 0xC1 }, 1, 9);
             Assert.Equal(2, frames.Length);

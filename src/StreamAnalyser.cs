@@ -3,14 +3,14 @@ namespace SwitchRME
     using System;
     using System.Collections.Generic;
 
-    internal class StreemAnalyser
+    internal class StreamAnalyser
     {
         /// <summary>
         /// A partial frame is kept between calls, so a frame split across reads is joined.
         /// </summary>
         protected List<byte> _residue = new List<byte>();
 
-        public StreemAnalyser() { }
+        public StreamAnalyser() { }
 
         public byte[][] AnalyseATSWP(byte[] bytes, int startIndex, int length)
         {
