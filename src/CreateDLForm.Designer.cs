@@ -103,7 +103,7 @@ namespace SwitchRME
             this._applyButton.TabIndex = 2;
             this._applyButton.Text = "Применить";
             this._applyButton.UseVisualStyleBackColor = true;
-            this._applyButton.Click += new System.EventHandler(this._craeteButton_Click);
+            this._applyButton.Click += new System.EventHandler(this._applyButton_Click);
             // 
             // ccfgTabControl
             // 

@@ -13,7 +13,7 @@ namespace SwitchRME
     /// Null means a new link is being created; the DoubleLink getter uses this to choose between
     /// Create and Modify.
     /// </summary>
-    Double doubliLink;
+    Double doubleLink;
     /// <summary>
     /// One settings control is kept per channel and link type, so switching the combo box back and
     /// forth keeps values already entered.
@@ -33,20 +33,20 @@ namespace SwitchRME
       // into the existing one, every time it is read.
       get
       {
-        if (doubliLink == null)
+        if (doubleLink == null)
         {
-          doubliLink = Create();
+          doubleLink = Create();
         }
         else
         {
           Modify();
         }
-        return doubliLink;
+        return doubleLink;
       }
       set
       {
-        doubliLink = value;
-        if (doubliLink == null)
+        doubleLink = value;
+        if (doubleLink == null)
         {
           // Defaults for a new link. Setting the combo box text fires SelectedIndexChanged, which
           // places the matching settings control in row 1 of the panel.
@@ -75,10 +75,10 @@ namespace SwitchRME
     }
     #endregion
     #region Public constructors
-    public CreateDLForm(Double doubliLink)
+    public CreateDLForm(Double doubleLink)
     {
       InitializeComponent();
-      DoubleLink = doubliLink;
+      DoubleLink = doubleLink;
     }
 
     #endregion
@@ -87,7 +87,7 @@ namespace SwitchRME
     /// Raises OnApply before closing, so handlers receive the link built from the current control
     /// values.
     /// </summary>
-    private void _craeteButton_Click(object sender, EventArgs e)
+    private void _applyButton_Click(object sender, EventArgs e)
     {
       Double doubleLink;
       try
@@ -106,9 +106,9 @@ namespace SwitchRME
 
     private Double Create()
     {
-      Double doubliLink = new Double();
+      Double doubleLink = new Double();
 
-      doubliLink.label = "New Double Link";
+      doubleLink.label = "New Double Link";
       // software model
       EthernetConfig eth = new EthernetConfig();
       eth.tcpipConfig.host = softIpAddressControl.Text;
@@ -119,34 +119,34 @@ namespace SwitchRME
       eth.atswpEnable = false;
       eth.modemId = "";
       eth.selfId = "";
-      doubliLink.SoftLink = new EthernetLink(eth);
+      doubleLink.SoftLink = new EthernetLink(eth);
       // modem control settings
       IIntCfgControl iiccIntCfgControl = null;
       iiccIntCfgControl = (IIntCfgControl)basicTableLayoutPanel.GetControlFromPosition(0, 1);
-      doubliLink.ModemBLink = iiccIntCfgControl.CfgLink;
+      doubleLink.ModemBLink = iiccIntCfgControl.CfgLink;
       iiccIntCfgControl = (IIntCfgControl)reserveTableLayoutPanel.GetControlFromPosition(0, 1);
-      doubliLink.ModemRLink = iiccIntCfgControl.CfgLink;
+      doubleLink.ModemRLink = iiccIntCfgControl.CfgLink;
       
-      return doubliLink;
+      return doubleLink;
     }
 
     private void Modify()
     {
       // software model
-      EthernetConfig eth = ((EthernetLink)doubliLink.SoftLink).EthCfg;
+      EthernetConfig eth = ((EthernetLink)doubleLink.SoftLink).EthCfg;
       eth.tcpipConfig.host = softIpAddressControl.Text;
       eth.tcpipConfig.port = ushort.Parse(softPortTextBox.Text);
       eth.socketRole = "Server";
       eth.atswpEnable = false;
       eth.modemId = "";
       eth.selfId = "";
-      ((EthernetLink)doubliLink.SoftLink).EthCfg = eth;
+      ((EthernetLink)doubleLink.SoftLink).EthCfg = eth;
       // modem control settings
       IIntCfgControl iiccIntCfgControl = null;
       iiccIntCfgControl = (IIntCfgControl)basicTableLayoutPanel.GetControlFromPosition(0, 1);
-      doubliLink.ModemBLink = iiccIntCfgControl.CfgLink;
+      doubleLink.ModemBLink = iiccIntCfgControl.CfgLink;
       iiccIntCfgControl = (IIntCfgControl)reserveTableLayoutPanel.GetControlFromPosition(0, 1);
-      doubliLink.ModemRLink = iiccIntCfgControl.CfgLink;
+      doubleLink.ModemRLink = iiccIntCfgControl.CfgLink;
     }
     private void RaiseOnApply(Double doubleLink)
     {

@@ -118,7 +118,7 @@ namespace SwitchRME
 				{
 					newLink.DataTxRxEventHandler += _DataTxRxEventHandler;
                     newLink.ConnectedEventHandler += _softLink_ConnectedEventHandler;
-                    newLink.DisconnectedEventHandler += _softLink_DisconnecteEventHandler;
+                    newLink.DisconnectedEventHandler += _softLink_DisconnectedEventHandler;
                     newLink.DataReceivedEventHandler += _softLink_DataReceivedEventHandler;
 				}
 				oldLink = newLink;
@@ -249,7 +249,7 @@ namespace SwitchRME
 			}
         }
 
-        private void _softLink_DisconnecteEventHandler(object sender, EventArgs e)
+        private void _softLink_DisconnectedEventHandler(object sender, EventArgs e)
         {
             softLink.ReceiveCfg = Link.Link.ReceiveVariant.Discard;
             if (workLink.Role != Link.Link.LinkRole.Server)

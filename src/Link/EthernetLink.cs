@@ -168,7 +168,7 @@ namespace SwitchRME.Link
                 e.AcceptSocket = null;
 				if (_ethernetConfig.atswpEnable)
 				{
-					identified = ATSWPIdettify(socket);
+					identified = ATSWPIdentify(socket);
 				}
 				if (identified)
                 {
@@ -326,7 +326,7 @@ namespace SwitchRME.Link
 			}
         }
 
-		private bool ATSWPIdettify(Socket socket)
+		private bool ATSWPIdentify(Socket socket)
         {
 			bool r = _ethernetConfig.modemId.Length == 0;
             _breakFlag = false;
