@@ -44,8 +44,8 @@ namespace SwitchRME.Link
             IPAddress ipAddr;
             if (!IPAddress.TryParse(_ethernetConfig.tcpipConfig.host, out ipAddr)) ipAddr = IPAddress.Any;
             IPEndPoint ipEndPoint = new IPEndPoint(ipAddr, _ethernetConfig.tcpipConfig.port);
-            var addr = ((Socket.OSSupportsIPv6) && (ipEndPoint.AddressFamily == AddressFamily.InterNetworkV6)) ? AddressFamily.InterNetworkV6 : AddressFamily.InterNetwork;
-            Socket sTcpSocket = new Socket(addr, SocketType.Stream, ProtocolType.Tcp);
+            var addressFamily = ((Socket.OSSupportsIPv6) && (ipEndPoint.AddressFamily == AddressFamily.InterNetworkV6)) ? AddressFamily.InterNetworkV6 : AddressFamily.InterNetwork;
+            Socket sTcpSocket = new Socket(addressFamily, SocketType.Stream, ProtocolType.Tcp);
             if (_ethernetConfig.socketRole == "Server")
             {
 				_linkRole = LinkRole.Server;
